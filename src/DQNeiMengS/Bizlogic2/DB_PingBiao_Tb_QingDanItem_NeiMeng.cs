@@ -1,0 +1,99 @@
+using System;
+using System.Data;
+using System.Data.OleDb;
+using System.Data.SQLite;
+using Alvorio.FuZhu.PingBiao.Core.BaseDB;
+using Alvorio.FuZhu.PingBiao.Core.DB.DBHelper;
+using Alvorio.FuZhu.PingBiao.Core.Global;
+using Alvorio.FuZhu.PingBiao.Core.Model;
+using Alvorio.FuZhu.PingBiao.Core.Utils;
+
+namespace Alvorio.FuZhu.PingBiao.DQNeiMengS.Bizlogic2
+{
+    /// <summary>
+    /// NeiMeng variant of the correction sum. Unlike JiangSu and HeiLongJiang, it does not subtract
+    /// unpriced labour lines.
+    /// </summary>
+    public class DB_PingBiao_Tb_QingDanItem_NeiMeng
+    {
+        private DBOperateBase DB = new DBOperateBase();
+        private DB_PingBiao_BiaoDuan PingBiaoBiaoDuan = new DB_PingBiao_BiaoDuan();
+
+        public string GetBphCuoShiCalcuate(string BiaoDuanGuid, decimal BphCuoShiBJRatio)
+        {
+            try
+            {
+                // The ratio is persisted before the queries run, so it remains saved even when the
+                // calculation fails.
+                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "BphCuoShiBJRatio", BphCuoShiBJRatio.ToString());
+                string Sql = "";
+                // Quotes are doubled because the guid is spliced into the SQL text. Null becomes
+                // an empty string.
+                string SafeBiaoDuanGuid = (BiaoDuanGuid ?? "").Replace("'", "''");
+                bool AcccessIsTrue = GlobalContent.DBType == DBCommon.ProviderType.Access2007;
+                if (AcccessIsTrue)
+                {
+                    Sql = @"select Tb_QingDan.BaojiaPingbiao as BaojiaPingbiao,Tb_QingDan.ID as wuweimiaoshu,Tb_QingDanItem.Danjia as Danjia
+                                 from Tb_QingDan
+                                 inner join Tb_QingDanItem
+                                 on Tb_QingDan.QingDanID=Tb_QingDanItem.QingDanID
+                                 inner join Tb_Gys
+                                 on Tb_QingDan.GysBH=Tb_Gys.item
+                                 where Tb_QingDan.BiaoDuanGuid='" + SafeBiaoDuanGuid + "' and (Tb_Qingdan.IsIgnored<>1 or Tb_Qingdan.IsIgnored is null)";
+                }
+                else
+                {
+                    bool CanuseIsTrue = GlobalContent.DBType == DBCommon.ProviderType.Sqlite;
+                    if (CanuseIsTrue)
+                    {
+                        // SQLite uses _id where Access uses ID. Any other provider leaves Sql
+                        // empty.
+                        Sql = @"select Tb_QingDan.BaojiaPingbiao as BaojiaPingbiao,Tb_QingDan._id as wuweimiaoshu,Tb_QingDanItem.Danjia as Danjia
+                                 from Tb_QingDan
+                                 inner join Tb_QingDanItem
+                                 on Tb_QingDan.QingDanID=Tb_QingDanItem.QingDanID
+                                 inner join Tb_Gys
+                                 on Tb_QingDan.GysBH=Tb_Gys.item
+                                 where Tb_QingDan.BiaoDuanGuid='" + SafeBiaoDuanGuid + "' and (Tb_Qingdan.IsIgnored<>1 or Tb_Qingdan.IsIgnored is null)";
+                    }
+                }
+
+
+                DataView DT = DB.ExecuteDataView(Sql);
+                decimal RealSum = 0;
+                if (DT.Count != 0)
+                {
+                    if (DT[0][0].ToString() != "")
+                    {
+                        RealSum = Convert.ToDecimal(DT[0][0].ToString());//清单汇总金额
+                    }
+                }
+                // The default of 1 keeps the divisor nonzero when no row or an empty value comes
+                // back. A stored 0 still divides by zero.
+                decimal RealSL = 1;
+                if (DT.Count != 0)
+                {
+                    if (DT[0][1].ToString() != "")
+                    {
+                        RealSL = Convert.ToDecimal(DT[0][1].ToString());//清单未按材料汇总金额
+                    }
+                }
+                decimal UnitSum = 0;//单价总和要按条计算的
+                // For example, RealSL 200 and RealSum 150 give 50/200 = 0.25. The whole RealSum
+                // counts only if this is strictly greater than the ratio.
+                decimal price = Math.Abs(RealSL - RealSum) / RealSL;
+                if (price > BphCuoShiBJRatio)
+                {
+                    UnitSum += RealSum;
+                }
+                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "BphCuoShiSum", UnitSum.ToString());
+                return UnitSum.ToString();
+            }
+            catch (Exception E)
+            {
+                throw E;
+            }
+
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using Alvorio.FuZhu.PingBiao.WebForm.PingBiao_Eco.BaoJiaFenXi;
+using Alvorio.FuZhu.PingBiao.DQNingXia.Bizlogic2;
+using Alvorio.FuZhu.PingBiao.Core.Json;
+using Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS;
+
+namespace Alvorio.FuZhu.PingBiao.DQNingXia.PingBiao_Eco.BaoJiaFenXi
+{
+    /// <summary>
+    /// 投标的报价评估的结果
+    /// </summary>
+    public class TouBiaoJBBPHPGResultNew : TouBiaoJBBPHPGResult
+    {
+        //主要用于单一清单查看
+
+        public override string GetBphBJPrice(string JsonObject)
+        {
+            try
+            {
+                // Uses the shared item logic, not the NingXia class.
+                return new DB_PingBiao_Tb_QingDanItem().GetBphFenBuBJ("guid");
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+
+        //保存差异系数
+        public override void SetBphBJRatio(string JsonObject)
+        {
+            
+            try
+            {
+                // Passes the work to the NingXia logic. The JSON argument is not read.
+                new DB_PingBiao_Tb_QingDanItem_NingXia().SetBphBJCompareRatio("guid");
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Data;
+using Alvorio.FuZhu.PingBiao.WebForm.PingBiao_Eco.BaoJiaFenXi;
+using Alvorio.FuZhu.PingBiao.Core.Json;
+using Alvorio.FuZhu.PingBiao.DQShanDongS.Bizlogic2;
+
+namespace Alvorio.FuZhu.PingBiao.DQShanDongS.PingBiao_Eco.BaoJiaFenXi
+{
+    /// <summary>
+    /// 投标的报价评估的结果
+    /// </summary>
+    public class TouBiaoJGBPHFXNew : TouBiaoJGBPHFX
+    {
+        public override string BtnBphCuoShiCalcuate(string JsonObject)
+        {
+            // Parsed outside the try block, so a JSON error is raised directly to the caller.
+            DataRow drObj = JsonHelper.JsonToDataRow(JsonObject);
+            try
+            {
+                // Throws if the field is missing or is not a decimal in the current culture.
+                decimal BphCuoShiBJRatio = Convert.ToDecimal(drObj["BphCuoShiBJRatio"].ToString());
+
+                // This variant takes no project type; only the ratio is passed on.
+                string CuoShiBJ = new DB_PingBiao_Tb_QingDanItem_ShanDong().GetBphCuoShiCalcuate("guid", BphCuoShiBJRatio);
+
+                return CuoShiBJ;
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+    }
+}
