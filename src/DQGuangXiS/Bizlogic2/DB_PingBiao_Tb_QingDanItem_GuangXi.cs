@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Data;
-using Alvorio.BizBase.Utils;
 
 namespace Alvorio.FuZhu.PingBiao.DQGuangXiS.Bizlogic2
 {
@@ -92,7 +91,6 @@ namespace Alvorio.FuZhu.PingBiao.DQGuangXiS.Bizlogic2
                 }
                 DataView dvZGMinMaxJune = DB.ExecuteDataView(sql);
 
-                dvZGMinMaxJune.RowFilter = "QingDanItemBQTotalPice is not null";
                 if (dvZGMinMaxJune.Count != 0)
                 {
                     if (dvZGMinMaxJune[0][0].ToString() != "")
@@ -103,7 +101,6 @@ namespace Alvorio.FuZhu.PingBiao.DQGuangXiS.Bizlogic2
                         dMin = dMin - Convert.ToDecimal(dvZGMinMaxJune[0][0].ToString());
                     }
                 }
-                dvZGMinMaxJune.RowFilter = "QingDanItemBQTotalPice is not null";
                 if (dvZGMinMaxJune.Count != 0)
                 {
                     if (dvZGMinMaxJune[0][0].ToString() != "")

@@ -72,22 +72,13 @@ namespace Alvorio.FuZhu.PingBiao.DQHeNanS.Bizlogic2
                     BdG = "Select sum(JinE) from [Tb_PingBiao_DWGCHuiZongBG1] where BiaoDuanGuid='" + SqlText(BiaoDuanGuid) + "' and DanWeiGCNO='" + ConstVar.BDanWeiGCZS + "'";
 
                 }
+                // The query already holds only the BDanWeiGCZS sum of the section.
                 DataView dtWeiSui = DB.ExecuteDataView(BdG);
-                dtWeiSui.RowFilter = "DanWeiGCNO='" + ConstVar.BDanWeiGCZS + "'";
                 if (dtWeiSui.Count != 0)
                 {
                     if (dtWeiSui[0][0].ToString() != "")
                     {
                         BDG -= Convert.ToDecimal(dtWeiSui[0][0].ToString());
-                    }
-                }
-
-                dtWeiSui.RowFilter = "DanWeiGCNO='" + ConstVar.BDanWeiGCZSXiuGai + "'";
-                if (dtWeiSui.Count != 0)
-                {
-                    if (dtWeiSui[0][0].ToString() != "")
-                    {
-                        BDGxiugai -= Convert.ToDecimal(dtWeiSui[0][0].ToString());
                     }
                 }
 

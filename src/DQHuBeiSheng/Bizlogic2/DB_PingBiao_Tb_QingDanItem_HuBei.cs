@@ -3,7 +3,6 @@ using Alvorio.FuZhu.PingBiao.Core.BaseDB;
 using Alvorio.FuZhu.PingBiao.Core.DB;
 using Alvorio.FuZhu.PingBiao.Core.DB.DBHelper;
 using Alvorio.FuZhu.PingBiao.Core.Global;
-using Alvorio.FuZhu.PingBiao.Core.Model;
 using QBTool.Bizlogic.QingBiaoModel;
 using System;
 using System.Collections.Generic;
@@ -108,22 +107,13 @@ namespace Alvorio.FuZhu.PingBiao.DQHuBeiSheng.Bizlogic2
                     BdG = "Select sum(JinE) from [Tb_PingBiao_DWGCHuiZongBG1] where BiaoDuanGuid='" + SqlText(BiaoDuanGuid) + "' and DanWeiGCNO='" + ConstVar.BDanWeiGCZS + "'";
 
                 }
+                // The query already holds only the BDanWeiGCZS sum of the section.
                 DataView dtWeiSui = DB.ExecuteDataView(BdG);
-                dtWeiSui.RowFilter = "DanWeiGCNO='" + ConstVar.BDanWeiGCZS + "'";
                 if (dtWeiSui.Count != 0)
                 {
                     if (dtWeiSui[0][0].ToString() != "")
                     {
                         BDG -= Convert.ToDecimal(dtWeiSui[0][0].ToString());
-                    }
-                }
-
-                dtWeiSui.RowFilter = "DanWeiGCNO='" + ConstVar.BDanWeiGCZSXiuGai + "'";
-                if (dtWeiSui.Count != 0)
-                {
-                    if (dtWeiSui[0][0].ToString() != "")
-                    {
-                        BDGxiugai -= Convert.ToDecimal(dtWeiSui[0][0].ToString());
                     }
                 }
 
@@ -187,7 +177,7 @@ namespace Alvorio.FuZhu.PingBiao.DQHuBeiSheng.Bizlogic2
 
                     DataRow dr = dtLoc.NewRow();
                     dr["BDG_DWGC"] = danWeiGCNO;
-                    dr["BDG_GcfBJ"] = string.IsNullOrEmpty(Convert.ToString(dvDWGC[0][3])) ? "" : Convert.ToString(dvDWGC[0][3]);    //单位工程金额
+                    dr["BDG_GcfBJ"] = string.IsNullOrEmpty(Convert.ToString(dvDWGC[0][2])) ? "" : Convert.ToString(dvDWGC[0][2]);    //单位工程金额
                     // This is the net part amount: item 01 minus provisional sums and fees.
                     dr["OtherBJ"] = GCLBJ.ToString();     //工料机金额
                     // This column holds the net subtotal from GetDicPrice, not a ratio.

@@ -74,9 +74,8 @@ namespace Alvorio.FuZhu.PingBiao.DQLiaoNing.Bizlogic2
                     sql = " SELECT Total,Count FROM QingDanItem_TongJiZeroZiFuChuan WHERE ProjectGuid='" + SafeBiaoDuanGuid + "' ";
                 }
                 DataView DvZero = DB.ExecuteDataView(sql);
-                // Filters on XiaoJi, which the query does not select; the filter can only match
-                // columns present in the result.
-                DvZero.RowFilter = " XiaoJi in (0) ";
+                // The source already holds only the zero statistics of the section: its Total
+                // comes off the price total and its Count off the count.
                 if (DvZero.Count>0)
                 {
                     if (DvZero[0][0].ToString()!="")
@@ -84,13 +83,11 @@ namespace Alvorio.FuZhu.PingBiao.DQLiaoNing.Bizlogic2
                         PriceAll = PriceAll - Convert.ToDecimal(DvZero[0][0].ToString());
                     }
                 }
-                // This filter replaces the previous XiaoJi filter rather than adding to it.
-                DvZero.RowFilter = " ShuLiang in (0) ";
                 if (DvZero.Count > 0)
                 {
-                    if (DvZero[0][0].ToString() != "")
+                    if (DvZero[0][1].ToString() != "")
                     {
-                        CountAll = CountAll - Convert.ToDecimal(DvZero[0][0].ToString());
+                        CountAll = CountAll - Convert.ToDecimal(DvZero[0][1].ToString());
                     }
                 }
 

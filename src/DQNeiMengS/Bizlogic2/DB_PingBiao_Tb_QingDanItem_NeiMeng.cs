@@ -3,10 +3,9 @@ using System.Data;
 using System.Data.OleDb;
 using System.Data.SQLite;
 using Alvorio.FuZhu.PingBiao.Core.BaseDB;
+using Alvorio.FuZhu.PingBiao.Core.DB;
 using Alvorio.FuZhu.PingBiao.Core.DB.DBHelper;
 using Alvorio.FuZhu.PingBiao.Core.Global;
-using Alvorio.FuZhu.PingBiao.Core.Model;
-using Alvorio.FuZhu.PingBiao.Core.Utils;
 
 namespace Alvorio.FuZhu.PingBiao.DQNeiMengS.Bizlogic2
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using System.Data.SqlClient;
 using Alvorio.FuZhu.PingBiao.Core.DB.DBHelper;
 using QBTool.Bizlogic.QingBiaoModel;
 using Alvorio.FuZhu.PingBiao.Core.Global;

@@ -74,9 +74,8 @@ namespace Alvorio.FuZhu.PingBiao.DQShanXiS.Bizlogic2
                     sql = " SELECT Total,Count FROM QingDanItem_TongJiZero WHERE ProjectGuid='" + SafeBiaoDuanGuid + "' ";
                 }
                 DataView DvZero = DB.ExecuteDataView(sql);
-                // The filter names XiaoJi, a column the query does not select; DataView filters
-                // can only test columns present in the table.
-                DvZero.RowFilter = " XiaoJi in (0) ";
+                // The source already holds only the zero statistics of the section: its Total
+                // comes off the price total and its Count off the count.
                 if (DvZero.Count>0)
                 {
                     if (DvZero[0][0].ToString()!="")
@@ -84,15 +83,12 @@ namespace Alvorio.FuZhu.PingBiao.DQShanXiS.Bizlogic2
                         PriceAll = PriceAll - Convert.ToDecimal(DvZero[0][0].ToString());
                     }
                 }
-                // Setting a new RowFilter replaces the previous one rather than combining with it.
-                DvZero.RowFilter = " ShuLiang in (0) ";
                 if (DvZero.Count > 0)
                 {
-                    if (DvZero[0][0].ToString() != "")
+                    if (DvZero[0][1].ToString() != "")
                     {
-                        // The zero-quantity row's first column is subtracted from the count, so
-                        // the count can fall to zero or below.
-                        CountAll = CountAll - Convert.ToDecimal(DvZero[0][0].ToString());
+                        // The count can fall to zero or below.
+                        CountAll = CountAll - Convert.ToDecimal(DvZero[0][1].ToString());
                     }
                 }
 

@@ -3,10 +3,9 @@ using System.Data;
 using System.Data.OleDb;
 using System.Data.SQLite;
 using Alvorio.FuZhu.PingBiao.Core.BaseDB;
+using Alvorio.FuZhu.PingBiao.Core.DB;
 using Alvorio.FuZhu.PingBiao.Core.DB.DBHelper;
 using Alvorio.FuZhu.PingBiao.Core.Global;
-using Alvorio.FuZhu.PingBiao.Core.Model;
-using Alvorio.FuZhu.PingBiao.Core.Utils;
 
 namespace Alvorio.FuZhu.PingBiao.HeiLongJiangS.Bizlogic2
 {
@@ -107,10 +106,11 @@ namespace Alvorio.FuZhu.PingBiao.HeiLongJiangS.Bizlogic2
                 DTGRZSum.RowFilter = "Danjia='0.0000' or Danjia='0.00000' or Danjia='0'";//筛选未报价的
                 if (DTGRZSum.Count != 0)
                 {
-                    if (DTGRZSum[0][0].ToString() != "")
+                    if (DTGRZSum[0][1].ToString() != "")
                     {
-                        // Only the first unpriced labour row is subtracted from RealSum.
-                        RealSum -= Convert.ToDecimal(DTGRZSum[0][0].ToString());//如果有未报价的工日，则从总的汇总金额里减去
+                        // Only the first unpriced labour row (its BaojiaPingbiaoGYRZH, column 1) is
+                        // subtracted from RealSum.
+                        RealSum -= Convert.ToDecimal(DTGRZSum[0][1].ToString());//如果有未报价的工日，则从总的汇总金额里减去
                     }
                 }
                 // The same filter is applied again, so the same first row is subtracted from
@@ -118,9 +118,9 @@ namespace Alvorio.FuZhu.PingBiao.HeiLongJiangS.Bizlogic2
                 DTGRZSum.RowFilter = "Danjia='0.0000' or Danjia='0.00000' or Danjia='0'";//筛选未报价的
                 if (DTGRZSum.Count != 0)
                 {
-                    if (DTGRZSum[0][0].ToString() != "")
+                    if (DTGRZSum[0][1].ToString() != "")
                     {
-                        RealSL -= Convert.ToDecimal(DTGRZSum[0][0].ToString());//同理
+                        RealSL -= Convert.ToDecimal(DTGRZSum[0][1].ToString());//同理
                     }
                 }
                 decimal UnitSum = 0;//单价总和要按条计算的

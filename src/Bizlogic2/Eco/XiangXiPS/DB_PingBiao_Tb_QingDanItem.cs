@@ -6,7 +6,6 @@ using Alvorio.FuZhu.PingBiao.Core.BaseDB;
 using Alvorio.FuZhu.PingBiao.Core.DB.DBHelper;
 using QBTool.Bizlogic.QingBiaoModel;
 using System.Data.SQLite;
-using QBTool.Bizlogic;
 using Alvorio.FuZhu.PingBiao.Core.DB;
 using Alvorio.FuZhu.PingBiao.Core.Global;
 
@@ -126,9 +125,9 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
                 System.Data.DataTable dt = dv.Table;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    // The columns are read by position, in the select order Name, BJ, gcl, and
-                    // each is parsed as a float-style decimal.
-                    decimal BJ = decimal.Parse(dt.Rows[i][0].ToString(), System.Globalization.NumberStyles.Float);
+                    // The columns are read by position, in the select order Name, BJ, gcl: BJ is
+                    // column 1, and each number is parsed as a float-style decimal.
+                    decimal BJ = decimal.Parse(dt.Rows[i][1].ToString(), System.Globalization.NumberStyles.Float);
                     decimal ReferGCL = decimal.Parse(dt.Rows[i][2].ToString(), System.Globalization.NumberStyles.Float);
                     decimal AvgBJ = decimal.Parse(dt.Rows[i][1].ToString(), System.Globalization.NumberStyles.Float);
                     // Rows with a zero reference are skipped, so the division above never divides
@@ -145,9 +144,9 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
                     }
                 }
 
-                // The total is stored under "BphCal" with the culture's default decimal format,
-                // and the same text is returned.
-                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "BphCal", BphCal.ToString());
+                // The total is stored under "BphFenBuBJ", where GetBphFenBuBJ reads it, with the
+                // culture's default decimal format, and the same text is returned.
+                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "BphFenBuBJ", BphCal.ToString());
 
                 return BphCal.ToString();
             }
@@ -184,9 +183,8 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
         {
             try
             {
-                // Reads the "BphCuoShiRatio" key. GetBphCuoShiCalcuate writes a different key,
-                // "BphCuoShiBJRatio".
-                string val = PingBiaoBiaoDuan.GetBiaoDuanExtValue(BiaoDuanGuid, "BphCuoShiRatio");
+                // Reads the ratio that GetBphCuoShiCalcuate stores under "BphCuoShiBJRatio".
+                string val = PingBiaoBiaoDuan.GetBiaoDuanExtValue(BiaoDuanGuid, "BphCuoShiBJRatio");
                 return val;
             }
             catch (Exception E)
@@ -203,8 +201,8 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
         {
             try
             {
-                // Reads the value that GetBphCuoShiCalcuate stores under "BPHCuoShiCalcuate".
-                string val = PingBiaoBiaoDuan.GetBiaoDuanExtValue(BiaoDuanGuid, "BPHCuoShiCalcuate");
+                // Reads the value that GetBphCuoShiCalcuate stores under "BphCuoShiBJ".
+                string val = PingBiaoBiaoDuan.GetBiaoDuanExtValue(BiaoDuanGuid, "BphCuoShiBJ");
                 return val;
             }
             catch (Exception E)
@@ -221,9 +219,8 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
         {
             try
             {
-                // Reads "BphFenBuCalcuate". GetBphFenBuCalcuate stores its total under "BphCal"
-                // instead.
-                string val = PingBiaoBiaoDuan.GetBiaoDuanExtValue(BiaoDuanGuid, "BphFenBuCalcuate");
+                // Reads the total that GetBphFenBuCalcuate stores under "BphFenBuBJ".
+                string val = PingBiaoBiaoDuan.GetBiaoDuanExtValue(BiaoDuanGuid, "BphFenBuBJ");
                 return val;
             }
             catch (Exception E)
@@ -524,9 +521,7 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
 
                 DataView dv2 = DB.ExecuteDataView(strSql);
 
-                // The filter is set before each read, so a row is used only if that column is not
-                // NULL.
-                dv2.RowFilter = "CuoShiBDZ IS NOT NULL";
+                // A NULL sum reads as "" and is skipped.
                 if (dv2.Count != 0)
                 {
                     if (dv2[0][0].ToString() != "")
@@ -535,12 +530,11 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
                     }
                 }
 
-                dv2.RowFilter = "HQBJ IS NOT NULL";
                 if (dv2.Count != 0)
                 {
-                    if (dv2[0][0].ToString() != "")
+                    if (dv2[0][1].ToString() != "")
                     {
-                        AllBJ = AllBJ - Convert.ToDecimal(dv2[0][0].ToString());
+                        AllBJ = AllBJ - Convert.ToDecimal(dv2[0][1].ToString());
                     }
                 }
 
@@ -553,7 +547,7 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
                     BphCal = BphCal + SumCuoShiBJ;
                 }
 
-                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "BPHCuoShiCalcuate", BphCal.ToString());
+                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "BphCuoShiBJ", BphCal.ToString());
 
                 return BphCal.ToString();
             }
@@ -590,7 +584,6 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
                     {
                         strSql = @"select count(*) from " + tableName;
                         DB.ExecuteNonQuery(strSql);
-                        tmp = 0;
                     }
                 }
 

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using Alvorio.FuZhu.PingBiao.Core.Json;
 using Alvorio.FuZhu.PingBiao.WebForm.PingBiao_Eco.BaoJiaFenXi;
-using Wuqing = Alvorio.FuZhu.PingBiao.Core.Global.Document.Column.Wuqing;
 using Alvorio.FuZhu.PingBiao.Core.Global.Document;
 using Alvorio.FuZhu.PingBiao.DQGuangXiS.Bizlogic2;
 

@@ -1,4 +1,3 @@
-using Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.BaoJiaFenXi.PHDXNew;
 using Alvorio.FuZhu.PingBiao.Core.DB;
 using Alvorio.FuZhu.PingBiao.Core.Json;
 using Alvorio.FuZhu.PingBiao.WebForm.PingBiao_Eco.BaoJiaFenXi;

@@ -1,6 +1,4 @@
-using Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.BaoJiaFenXi.PHDXNew;
 using Alvorio.FuZhu.PingBiao.Core.BaseDB;
-using Alvorio.FuZhu.PingBiao.Core.Common;
 using Alvorio.FuZhu.PingBiao.Core.DB;
 using Alvorio.FuZhu.PingBiao.Core.Global;
 using Alvorio.FuZhu.PingBiao.Core.Json;

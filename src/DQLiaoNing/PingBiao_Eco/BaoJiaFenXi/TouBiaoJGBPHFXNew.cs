@@ -6,14 +6,9 @@ using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
 using Alvorio.FuZhu.PingBiao.Core.Json;
 using Alvorio.FuZhu.PingBiao.Core.Global;
-using QBTool.BusinessLogic;
-using QBTool;
-using Alvorio.FuZhu.PingBiao.Core.Conv;
-using Alvorio.FuZhu.PingBiao.Core.CommonBase;
 using Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS;
 using Alvorio.FuZhu.PingBiao.Core.DB.DBHelper;
 using Alvorio.FuZhu.PingBiao.Core.BaseDB;
-using Alvorio.FuZhu.PingBiao.Core.Agg;
 using Alvorio.FuZhu.PingBiao.DQLiaoNing.Bizlogic2;
 using Alvorio.FuZhu.PingBiao.WebForm.PingBiao_Eco.BaoJiaFenXi;
 

@@ -18,7 +18,7 @@ namespace Alvorio.FuZhu.PingBiao.DQMianYang.PingBiao_Eco.BaoJiaFenXi
             try
             {
                 // Uses the shared item logic. The JSON argument is not read.
-                return new DB_PingBiao_Tb_QingDanItem().GetBphFenBuBJ("guid");
+                return new DB_PingBiao_Tb_QingDanItem().GetBphFenBuBJ(BiaoDuanGUID);
             }
             catch (Exception ex)
             {
@@ -32,7 +32,7 @@ namespace Alvorio.FuZhu.PingBiao.DQMianYang.PingBiao_Eco.BaoJiaFenXi
             try
             {
                 // The MianYang class comes from the DQGuangAn namespace imported above.
-                new DB_PingBiao_Tb_QingDanItem_MianYang().SetBphBJCompareRatio("guid");
+                new DB_PingBiao_Tb_QingDanItem_MianYang().SetBphBJCompareRatio(BiaoDuanGUID);
             }
             catch (Exception ex)
             {

@@ -21,7 +21,7 @@ namespace Alvorio.FuZhu.PingBiao.DQMianYang.PingBiao_Eco.BaoJiaFenXi
             try
             {
                 // Returns the comparison view for the section. The JSON argument is not read.
-                DataView dt = new DB_PingBiao_Tb_QingDanItem_MianYang().GetQingDanCompareByBD("guid");
+                DataView dt = new DB_PingBiao_Tb_QingDanItem_MianYang().GetQingDanCompareByBD(BiaoDuanGUID);
 
                 return dt;
 
@@ -42,7 +42,7 @@ namespace Alvorio.FuZhu.PingBiao.DQMianYang.PingBiao_Eco.BaoJiaFenXi
                 decimal BphFenBuBJRatio = Convert.ToDecimal(drObj["BphFenBuBJRatio"].ToString());
 
                 // The result string is returned exactly as the business logic produces it.
-                string FenBuBJ = new DB_PingBiao_Tb_QingDanItem_MianYang().GetBphFenBuCalcuate("guid", BphFenBuBJRatio);
+                string FenBuBJ = new DB_PingBiao_Tb_QingDanItem_MianYang().GetBphFenBuCalcuate(BiaoDuanGUID, BphFenBuBJRatio);
 
                 return FenBuBJ;
             }

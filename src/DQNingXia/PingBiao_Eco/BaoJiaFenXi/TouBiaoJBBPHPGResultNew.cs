@@ -18,7 +18,7 @@ namespace Alvorio.FuZhu.PingBiao.DQNingXia.PingBiao_Eco.BaoJiaFenXi
             try
             {
                 // Uses the shared item logic, not the NingXia class.
-                return new DB_PingBiao_Tb_QingDanItem().GetBphFenBuBJ("guid");
+                return new DB_PingBiao_Tb_QingDanItem().GetBphFenBuBJ(BiaoDuanGUID);
             }
             catch (Exception ex)
             {
@@ -33,7 +33,7 @@ namespace Alvorio.FuZhu.PingBiao.DQNingXia.PingBiao_Eco.BaoJiaFenXi
             try
             {
                 // Passes the work to the NingXia logic. The JSON argument is not read.
-                new DB_PingBiao_Tb_QingDanItem_NingXia().SetBphBJCompareRatio("guid");
+                new DB_PingBiao_Tb_QingDanItem_NingXia().SetBphBJCompareRatio(BiaoDuanGUID);
             }
             catch (Exception ex)
             {

@@ -25,7 +25,7 @@ namespace Alvorio.FuZhu.PingBiao.DQNingXia.PingBiao_Eco.BaoJiaFenXi
                 // Throws if the field is missing or is not a decimal.
                 decimal BphCuoShiBJRatio = Convert.ToDecimal(drObj["BphCuoShiBJRatio"].ToString());
 
-                string CuoShiBJ = new DB_PingBiao_Tb_QingDanItem_NingXia().GetBphCuoShiCalcuate("guid", BphCuoShiBJRatio);
+                string CuoShiBJ = new DB_PingBiao_Tb_QingDanItem_NingXia().GetBphCuoShiCalcuate(BiaoDuanGUID, BphCuoShiBJRatio);
 
                 return CuoShiBJ;
             }

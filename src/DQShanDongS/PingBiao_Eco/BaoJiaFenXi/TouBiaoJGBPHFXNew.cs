@@ -21,7 +21,7 @@ namespace Alvorio.FuZhu.PingBiao.DQShanDongS.PingBiao_Eco.BaoJiaFenXi
                 decimal BphCuoShiBJRatio = Convert.ToDecimal(drObj["BphCuoShiBJRatio"].ToString());
 
                 // This variant takes no project type; only the ratio is passed on.
-                string CuoShiBJ = new DB_PingBiao_Tb_QingDanItem_ShanDong().GetBphCuoShiCalcuate("guid", BphCuoShiBJRatio);
+                string CuoShiBJ = new DB_PingBiao_Tb_QingDanItem_ShanDong().GetBphCuoShiCalcuate(BiaoDuanGUID, BphCuoShiBJRatio);
 
                 return CuoShiBJ;
             }

@@ -17,7 +17,7 @@ namespace Alvorio.FuZhu.PingBiao.DQSiChuanS.PingBiao_Eco.BaoJiaFenXi
             try
             {
                 // Hands the work to the section logic. The JSON argument is not read.
-                new DB_PingBiao_Tb_QingDanItem_SiChuan().SetBphBJCompareRatio("guid");
+                new DB_PingBiao_Tb_QingDanItem_SiChuan().SetBphBJCompareRatio(BiaoDuanGUID);
             }
             catch (Exception ex)
             {
@@ -34,7 +34,7 @@ namespace Alvorio.FuZhu.PingBiao.DQSiChuanS.PingBiao_Eco.BaoJiaFenXi
             {
                 // Returns the distributed price text from the shared item logic. The JSON is not
                 // read.
-                return new DB_PingBiao_Tb_QingDanItem().GetBphFenBuBJ("guid");
+                return new DB_PingBiao_Tb_QingDanItem().GetBphFenBuBJ(BiaoDuanGUID);
             }
             catch (Exception ex)
             {

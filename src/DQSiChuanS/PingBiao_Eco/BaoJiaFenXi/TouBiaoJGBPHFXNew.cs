@@ -25,7 +25,7 @@ namespace Alvorio.FuZhu.PingBiao.DQSiChuanS.PingBiao_Eco.BaoJiaFenXi
                 // selects the special-item branch.
                 string projectType = drObj["ProjectType"].ToString();
 
-                string CuoShiBJ = new DB_PingBiao_Tb_QingDanItem_SiChuan().GetBphCuoShiCalcuate("guid", BphCuoShiBJRatio, projectType);
+                string CuoShiBJ = new DB_PingBiao_Tb_QingDanItem_SiChuan().GetBphCuoShiCalcuate(BiaoDuanGUID, BphCuoShiBJRatio, projectType);
 
                 return CuoShiBJ;
             }

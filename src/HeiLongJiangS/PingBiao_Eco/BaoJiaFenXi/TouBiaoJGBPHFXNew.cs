@@ -4,7 +4,6 @@ using Alvorio.FuZhu.PingBiao.Core.BaseDB;
 using Alvorio.FuZhu.PingBiao.Core.DB.DBHelper;
 using Alvorio.FuZhu.PingBiao.Core.Global;
 using Alvorio.FuZhu.PingBiao.Core.Json;
-using Alvorio.FuZhu.PingBiao.Core.Model;
 using Alvorio.FuZhu.PingBiao.HeiLongJiangS.Bizlogic2;
 using Alvorio.FuZhu.PingBiao.WebForm.PingBiao_Eco.TouBiaoFuWu.ShenPi;
 using Alvorio.FuZhu.PingBiao.WebForm.PingBiao_Eco.BaoJiaFenXi;

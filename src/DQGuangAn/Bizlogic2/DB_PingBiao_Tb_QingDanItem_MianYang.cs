@@ -7,25 +7,21 @@ using Alvorio.FuZhu.PingBiao.Core.BaseDB;
 
 using Alvorio.FuZhu.PingBiao.Core.Global;
 using QBTool.Bizlogic.QingBiaoModel;
-using Alvorio.BizBase.Utils;
-using Alvorio.BizBase.ConstDefine;
-using Alvorio.BizBase.Assist;
 using Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS;
-using Alvorio.FuZhu.PingBiao.Core.DB.DBCommon;
 
 namespace Alvorio.FuZhu.PingBiao.DQGuangAn.Bizlogic2
 {
     /// <summary>
     /// 表tb_PingBiao_Tb_QingDanItem的数据访问层
     /// </summary>
-    public class DB_PingBiao_Tb_QingDanItem_GuangAn
+    public class DB_PingBiao_Tb_QingDanItem_MianYang
     {
         DBOperateBase DB;
         DB_PingBiao_BiaoDuan PingBiaoBiaoDuan;
         /// <summary>
         /// 构造函数
         /// </summary>
-        public DB_PingBiao_Tb_QingDanItem_GuangAn()
+        public DB_PingBiao_Tb_QingDanItem_MianYang()
         {
             this.DB = new DBOperateBase();
             PingBiaoBiaoDuan = new DB_PingBiao_BiaoDuan();
@@ -202,9 +198,9 @@ namespace Alvorio.FuZhu.PingBiao.DQGuangAn.Bizlogic2
                     }
                 }
 
-                //将计算结果保存到标段中
+                //将计算结果保存到标段中（GetBphFenBuBJ 读取的名称）
                 PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid,
-                        "BphFenBuBJMinMaxAvgJune", dRet.ToString());
+                        "BphFenBuBJ", dRet.ToString());
                 return dRet.ToString();
             }
             catch (Exception ex)
