@@ -48,6 +48,10 @@ namespace BaoJiaFenXi.Tests
         public void B3_DistributionCheckStoresRatioAndResultThatThePagesReadBack()
         {
             SeedItems();
+            // An item with no defined quantity (gcl NULL) is skipped.
+            Sql("INSERT INTO Tb_PingBiao_Sb_ProjectTree VALUES ('I4','G4','无定义','分部分项','清单项目文件','QD01',0)");
+            Sql("INSERT INTO Tb_PingBiao_FB_Tb VALUES ('T4','FB1','I4',1)");
+            Sql("INSERT INTO Tb_PingBiao_FB_Tr VALUES ('R4','T4',1,70,0)");
 
             // 挖土方 |120-100|/100 = 0.2 and 安全文明施工 |10-40|/40 = 0.75 exceed 0.15: 120*120 + 10*10
             Assert.Equal("14500", FX().BtnBphFenBuCalcuate("{\"QiTaBiLi\":\"0.15\"}"));
@@ -132,10 +136,21 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void Rules_NoComparisonBaseStoresNotCalculatedAndThrows()
+        public void Rules_NoOrZeroComparisonBaseStoresNotCalculatedForTheRatio()
         {
-            Assert.Throws<FormatException>(() => Result().SetBphBJRatio("{\"Ratio\":\"其他地区\"}"));
+            Sql("INSERT INTO Tb_PingBiao_Sz_Error VALUES ('BD1','计算错误',800,1000,1,1)");
+            FX().BtnBphCuoShiCalcuate("{\"QiTaBiLi\":\"0.1\"}");
+            Sql("INSERT INTO Tb_PingBiao_FB_FenBu VALUES ('FB1','BD1','QD01')");
+            FX().BtnBphFenBuCalcuate("{\"QiTaBiLi\":\"0.1\"}");
+
+            Result().SetBphBJRatio("{\"Ratio\":\"其他地区\"}");
             Assert.Equal("未计算", Result().GetBphBJRatio("{}"));
+            Assert.Equal("未计算", Stored("PercentFenBuToBJ"));
+
+            Sql("INSERT INTO Tb_PingBiao_FB_FB VALUES ('BD1',0,1)");
+            Result().SetBphBJRatio("{\"Ratio\":\"天津滨海新区\"}");
+            Assert.Equal("0", Result().GetBphBJRatio("{}"));
+            Assert.Equal("未计算", Stored("PercentFenBuToBJ"));
         }
 
         [Fact]

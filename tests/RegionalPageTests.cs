@@ -59,11 +59,30 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
+        public void Rules_R1RegionsTakeTheProvisionalMinimumOffTheMinimumAndItsMaximumOffTheAverage()
+        {
+            string[][] Regions = { new[] { "DQGuangDong", "GuangDong" }, new[] { "DQGuangXiS", "GuangXi" }, new[] { "DQGuiZhouS", "GuiZhou" }, new[] { "DQHeBei", "DQHeBei" } };
+            foreach (string[] Region in Regions)
+            {
+                // A section with no items has an average of 0: no deviation, result 0.
+                GlobalContent.BiaoDuanGuid = "BD0";
+                Assert.Equal("0", FX(Region[0]).BtnBphCuoShiCalcuate("{\"BphCuoShiBJRatio\":\"0.3\"}"));
+
+                // min 100, avg 1000, provisional 400..600: (100-400) against (1000-600) is 1.75 off
+                GlobalContent.BiaoDuanGuid = Section;
+                Sql("INSERT INTO tb_PingBiao_Tb_QingDanItem_" + Region[1] + @" VALUES ('BD1','WJHZ','','1',100), ('BD1','WJHZ','','1',1900),
+                    ('BD1','WJHZ','','1',2000), ('BD1','WJHZ','ZGGCS','1',400), ('BD1','WJHZ','ZGGCS','1',600)");
+                Assert.Equal("-300", FX(Region[0]).BtnBphCuoShiCalcuate("{\"BphCuoShiBJRatio\":\"1.6\"}"));
+            }
+        }
+
+        [Fact]
         public void R2_HeNanMeasureCheckIsReadByTheBaseResultPage()
         {
             SeedUnitProjects();
 
-            // 1100 against 1000 is 0.1 off
+            // 1200 - 100 against the 投标函 amount 1200 is 0.083 off
+            Assert.Equal(0m, decimal.Parse(FX("DQHeNanS").BtnBphCuoShiCalcuate("{\"BphCuoShiBJRatio\":\"0.09\"}")));
             Assert.Equal(1100m, decimal.Parse(FX("DQHeNanS").BtnBphCuoShiCalcuate("{\"BphCuoShiBJRatio\":\"0.05\"}")));
             FX("DQHeNanS").BtnBphFenBuCalcuate("{\"QiTaBiLi\":\"0.1\"}");
             Assert.Equal(1100m, decimal.Parse(Result("DQHeNanS").GetBphBJPrice("{}")));
@@ -75,6 +94,7 @@ namespace BaoJiaFenXi.Tests
             SeedUnitProjects();
             Prices("2000", "1800", "1600");
 
+            Assert.Equal(0m, decimal.Parse(FX("DQHuBeiSheng").BtnBphCuoShiCalcuate("{\"BphCuoShiBJRatio\":\"0.09\"}")));
             Assert.Equal(1100m, decimal.Parse(FX("DQHuBeiSheng").BtnBphCuoShiCalcuate("{\"BphCuoShiBJRatio\":\"0.05\"}")));
 
             DataView List = FX("DQHuBeiSheng").GetBphFenBuList("{}");
@@ -116,20 +136,24 @@ namespace BaoJiaFenXi.Tests
         public void R5_StatisticsMeasureCheckLessTheZeroStatistics()
         {
             Sql("INSERT INTO QingDanTongJiZiFuChuan VALUES ('BD1',900,30)");
-            Sql("INSERT INTO Tb8_QingDanTongJi_ZiFuChuan VALUES ('BD1',100,120)");
-            Sql("INSERT INTO QingDanItem_TongJiZeroZiFuChuan VALUES ('BD1',10,5)");
-            Sql("INSERT INTO Tb6_QingDanTongJi VALUES ('BD2',100,120)");
-            Sql("INSERT INTO QingDanItem_TongJiZero VALUES ('BD2',10,5)");
+            Sql("INSERT INTO Tb8_QingDanTongJi_ZiFuChuan VALUES ('BD1',1000,30)");
+            Sql("INSERT INTO QingDanItem_TongJiZeroZiFuChuan VALUES ('BD1',100,5)");
+            Sql("INSERT INTO Tb6_QingDanTongJi VALUES ('BD2',1000,30), ('BD3',100,5)");
+            Sql("INSERT INTO QingDanItem_TongJiZero VALUES ('BD2',100,5), ('BD3',100,5)");
 
-            Assert.Equal("900", FX("DQJiangXi").BtnBphCuoShiCalcuate("{\"QiTaBiLi\":\"0.2\"}"));
-            Assert.Equal("900", Stored("ExtText20"));
-            // (100-10) against (120-5): 25/115 = 0.22 > 0.2
-            Assert.Equal("90", FX("DQLiaoNing").BtnBphCuoShiCalcuate("{\"QiTaBiLi\":\"0.2\"}"));
-            Assert.Equal("90", Stored("ExtText20"));
+            // the average: 900 / 30
+            Assert.Equal("30", FX("DQJiangXi").BtnBphCuoShiCalcuate("{\"QiTaBiLi\":\"0.2\"}"));
+            Assert.Equal("30", Stored("ExtText20"));
+            // (1000-100) / (30-5)
+            Assert.Equal("36", FX("DQLiaoNing").BtnBphCuoShiCalcuate("{\"QiTaBiLi\":\"0.2\"}"));
+            Assert.Equal("36", Stored("ExtText20"));
             GlobalContent.BiaoDuanGuid = "BD2";
-            Assert.Equal("90", FX("DQShanXiS").BtnBphCuoShiCalcuate("{\"QiTaBiLi\":\"0.2\"}"));
-            Assert.Equal("90", new DB_PingBiao_BiaoDuan().GetBiaoDuanExtValue("BD2", "ExtText16"));
+            Assert.Equal("36", FX("DQShanXiS").BtnBphCuoShiCalcuate("{\"QiTaBiLi\":\"0.2\"}"));
+            Assert.Equal("36", new DB_PingBiao_BiaoDuan().GetBiaoDuanExtValue("BD2", "ExtText16"));
             Assert.Equal("0.2", new DB_PingBiao_BiaoDuan().GetBiaoDuanExtValue("BD2", "ExtText12"));
+            // every item is a zero item: no count left, no average
+            GlobalContent.BiaoDuanGuid = "BD3";
+            Assert.Equal("0", FX("DQShanXiS").BtnBphCuoShiCalcuate("{\"QiTaBiLi\":\"0.2\"}"));
         }
 
         [Fact]
@@ -162,7 +186,8 @@ namespace BaoJiaFenXi.Tests
             Assert.Equal("14500", Result("DQNingXia").GetBphBJPrice("{}"));
 
             Result("DQNingXia").SetBphBJRatio("{}");
-            Assert.Equal("2000", Stored("ExtText5"));
+            Assert.Equal("2000", Result("DQNingXia").GetBphBJRatio("{}"));
+            Assert.Equal("1900", Stored("ExtText5"));
             Assert.Equal(7.25m, decimal.Parse(Stored("ExtText6")));
         }
 
@@ -189,7 +214,8 @@ namespace BaoJiaFenXi.Tests
             Assert.Equal("14500", Result("DQSiChuanS").GetBphBJPrice("{}"));
 
             Result("DQSiChuanS").SetBphBJRatio("{}");
-            Assert.Equal("5000", Stored("ExtText5"));
+            Assert.Equal("5000", Result("DQSiChuanS").GetBphBJRatio("{}"));
+            Assert.Equal("1940", Stored("ExtText5"));
             Assert.Equal(2.9m, decimal.Parse(Stored("ExtText6")));
         }
 
@@ -197,6 +223,9 @@ namespace BaoJiaFenXi.Tests
         public void Branches_SiChuanOtherProjectTypesAddSpecialItemsAndTakeOffSystemCosts()
         {
             SeedFeeItems();
+            // another section's special item does not count
+            Sql("INSERT INTO Tb_QingDanItem (guid,BiaoDuanGuid,Col2,COL3,Col6,Col8,Col9,Col11,Remark) VALUES ('m9','BD2','其他','',5000,0,0,0,'特殊工料机')");
+            Sql("INSERT INTO tb_ExpenseRate VALUES ('m9',50)");
 
             // 2000 + 300 - 80 against 1700 + 200 - 30
             Assert.Equal("2220", FX("DQSiChuanS").BtnBphCuoShiCalcuate("{\"BphCuoShiBJRatio\":\"0.05\",\"ProjectType\":\"Other\"}"));
@@ -210,19 +239,19 @@ namespace BaoJiaFenXi.Tests
             Sql("INSERT INTO PingBiao_BiaoDuan VALUES ('BD1',4000,5000,6000,7000)");
 
             Result("DQSiChuanS").SetBphBJRatio("{}");
-            Assert.Equal("4000", Stored("ExtText5"));
+            Assert.Equal("4000", Stored("BphBJCompareRatio"));
             Sql("UPDATE PingBiao_BiaoDuan SET KongZhiJia = NULL");
             Result("DQSiChuanS").SetBphBJRatio("{}");
-            Assert.Equal("5000", Stored("ExtText5"));
+            Assert.Equal("5000", Stored("BphBJCompareRatio"));
             Sql("UPDATE PingBiao_BiaoDuan SET BiaoDi = 0");
             Result("DQSiChuanS").SetBphBJRatio("{}");
-            Assert.Equal("6000", Stored("ExtText5"));
+            Assert.Equal("6000", Stored("BphBJCompareRatio"));
             Sql("UPDATE PingBiao_BiaoDuan SET ZuiGaoXianJia = 0");
             Result("DQSiChuanS").SetBphBJRatio("{}");
-            Assert.Equal("7000", Stored("ExtText5"));
+            Assert.Equal("7000", Stored("BphBJCompareRatio"));
             Sql("UPDATE PingBiao_BiaoDuan SET YuSuanJia = 0");
             Result("DQSiChuanS").SetBphBJRatio("{}");
-            Assert.Equal("1", Stored("ExtText5"));
+            Assert.Equal("1", Stored("BphBJCompareRatio"));
         }
 
         [Fact]
@@ -233,7 +262,7 @@ namespace BaoJiaFenXi.Tests
             {
                 new[] { "DQHuBeiSheng", "BphBJCompareRatio" },
                 new[] { "DQMianYang", "BphBaoJiaFenXiZBZJ" },
-                new[] { "DQNingXia", "ExtText5" },
+                new[] { "DQNingXia", "BphBJCompareRatio" },
             };
             foreach (string[] Case in Cases)
             {

@@ -60,7 +60,8 @@ namespace Alvorio.FuZhu.PingBiao.DQGuangXiS.Bizlogic2
                     }
                 }
                 // dAvg keeps its starting value of 1 only when the view has no rows or the average
-                // is null. A stored average of 0 replaces it.
+                // is null. A section with no items reads an average of 0, which the check below
+                // skips.
                 decimal dAvg = 1;
                 if (dvMinAvgJune.Count != 0)
                 {
@@ -95,25 +96,25 @@ namespace Alvorio.FuZhu.PingBiao.DQGuangXiS.Bizlogic2
                 {
                     if (dvZGMinMaxJune[0][0].ToString() != "")
                     {
-                        // Both dMin and dAvg are reduced by column 0, the provisional-material
-                        // minimum. Example: min 1000, avg 1500 and provisional min 200 give 800
-                        // and 1300.
+                        // dMin is reduced by column 0, the provisional-material minimum, and dAvg
+                        // by column 1, its maximum. Example: min 1000, avg 1500, provisional min
+                        // 200 and max 300 give 800 and 1200.
                         dMin = dMin - Convert.ToDecimal(dvZGMinMaxJune[0][0].ToString());
                     }
                 }
                 if (dvZGMinMaxJune.Count != 0)
                 {
-                    if (dvZGMinMaxJune[0][0].ToString() != "")
+                    if (dvZGMinMaxJune[0][1].ToString() != "")
                     {
-                        dAvg = dAvg - Convert.ToDecimal(dvZGMinMaxJune[0][0].ToString());
+                        dAvg = dAvg - Convert.ToDecimal(dvZGMinMaxJune[0][1].ToString());
                     }
                 }
 
                 decimal dRet = 0;
-                // The deviation is taken relative to the adjusted average. Example: 1300 and 800
-                // give 500/1300 ≈ 0.385, so a ratio of 0.3 yields 800, while a ratio of 0.4 yields
-                // 0.
-                if (Math.Abs(dAvg - dMin) / dAvg > BphCuoShiBJRatio)
+                // The deviation is taken relative to the adjusted average. Example: 1200 and 800
+                // give 400/1200 ≈ 0.333, so a ratio of 0.3 yields 800, while a ratio of 0.4 yields
+                // 0. An adjusted average of 0 has no deviation and yields 0.
+                if (dAvg != 0 && Math.Abs(dAvg - dMin) / dAvg > BphCuoShiBJRatio)
                 {
                     //如果偏离较大，使用最低价
                     dRet = dRet + dMin;

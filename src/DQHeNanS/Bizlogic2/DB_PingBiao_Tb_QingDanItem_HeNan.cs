@@ -54,13 +54,14 @@ namespace Alvorio.FuZhu.PingBiao.DQHeNanS.Bizlogic2
                         BDG = Convert.ToDecimal(dtBD[0][0].ToString());
                     }
                 }
-                // Defaults to 1, keeping the denominator below non-zero when no row exists.
+                // Defaults to 1, keeping the denominator below non-zero when no row exists. It is
+                // the 1000 row's JinE (column 0; column 1 is only its unit code).
                 Decimal BDGxiugai = 1.0M;
                 if (dtBD.Count > 0)
                 {
-                    if (dtBD[0][1].ToString() != "")
+                    if (dtBD[0][0].ToString() != "")
                     {
-                        BDGxiugai = Convert.ToDecimal(dtBD[0][1].ToString());
+                        BDGxiugai = Convert.ToDecimal(dtBD[0][0].ToString());
                     }
                 }
                 if (Core.Global.GlobalContent.DBType == DBCommon.ProviderType.Access2007)

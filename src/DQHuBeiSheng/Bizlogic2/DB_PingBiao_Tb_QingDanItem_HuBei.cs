@@ -89,13 +89,13 @@ namespace Alvorio.FuZhu.PingBiao.DQHuBeiSheng.Bizlogic2
                     }
                 }
                 // Defaults to 1, so that the division below has a non-zero denominator when no row
-                // is found.
+                // is found. It is the 1000 row's JinE (column 0; column 1 is only its unit code).
                 Decimal BDGxiugai = 1.0M;
                 if (dtBD.Count > 0)
                 {
-                    if (dtBD[0][1].ToString() != "")
+                    if (dtBD[0][0].ToString() != "")
                     {
-                        BDGxiugai = Convert.ToDecimal(dtBD[0][1].ToString());
+                        BDGxiugai = Convert.ToDecimal(dtBD[0][0].ToString());
                     }
                 }
                 if (Core.Global.GlobalContent.DBType == DBCommon.ProviderType.Access2007)

@@ -66,10 +66,10 @@ namespace Alvorio.FuZhu.PingBiao.DQJiangXi.Bizlogic2
 
                 //平均值
                 decimal AvgPrice = 0;
-                //正负偏差率
-                if (Math.Abs(CountAll - PriceAll) / CountAll > BphCuoShiBJRatio)
+                //正负偏差率（没有报价单时不计算）；结果为报价总计除以个数的平均值
+                if (CountAll != 0 && Math.Abs(CountAll - PriceAll) / CountAll > BphCuoShiBJRatio)
                 {
-                    AvgPrice += PriceAll;
+                    AvgPrice += PriceAll / CountAll;
                 }
                 // Saves the result to extension field 20, the same slot Liaoning uses.
                 PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, Core.BaseDB.DB_PingBiao_BiaoDuan.FieldBiaoDuanExt20, AvgPrice.ToString());

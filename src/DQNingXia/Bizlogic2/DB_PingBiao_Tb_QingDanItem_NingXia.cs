@@ -146,8 +146,8 @@ namespace Alvorio.FuZhu.PingBiao.DQNingXia.Bizlogic2
                 decimal cuoshiBJ = 0;
 
                 // If the relative deviation is above the ratio, the adjusted sum is recorded;
-                // otherwise 0.
-                if (Math.Abs(QDBJ - BphBJHeJi) / QDBJ > BphCuoShiBJRatio)
+                // otherwise 0, and also 0 when QDBJ is 0.
+                if (QDBJ != 0 && Math.Abs(QDBJ - BphBJHeJi) / QDBJ > BphCuoShiBJRatio)
                 {
                     cuoshiBJ += BphBJHeJi;
                 }
@@ -181,7 +181,8 @@ namespace Alvorio.FuZhu.PingBiao.DQNingXia.Bizlogic2
                     BphZuiDiF = QBTool.Bizlogic.QingBiaoModel.GlobalQingBiao.gDate.listKzjBj_TbZj[0];
                 }
 
-                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "ExtText5", BphZuiDiF); //分布车报价的价格为最低价
+                // Kept where GetBphBJCompareRatio reads it, apart from the measure result in ExtText5.
+                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "BphBJCompareRatio", BphZuiDiF); //分布车报价的价格为最低价
                 #endregion
 
                 // The ratio is the distributed price divided by the lowest price stored above.

@@ -100,8 +100,8 @@ namespace Alvorio.FuZhu.PingBiao.DQShanDongS.Bizlogic2
                 decimal cuoshiBJ = 0;
 
                 // Example: QDBJ 500, BphBJHeJi 450, ratio 0.2 gives 50/500 = 0.1, which is not
-                // above 0.2, so 0 is stored.
-                if (Math.Abs(QDBJ - BphBJHeJi) / QDBJ > BphCuoShiBJRatio)
+                // above 0.2, so 0 is stored; 0 is also stored when QDBJ is 0.
+                if (QDBJ != 0 && Math.Abs(QDBJ - BphBJHeJi) / QDBJ > BphCuoShiBJRatio)
                 {
                     cuoshiBJ += BphBJHeJi;
                 }

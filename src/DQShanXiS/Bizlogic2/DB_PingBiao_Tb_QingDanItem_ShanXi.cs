@@ -94,10 +94,10 @@ namespace Alvorio.FuZhu.PingBiao.DQShanXiS.Bizlogic2
 
                 //没有为0情况下的平均值
                 decimal AvgPrice = 0;
-                //正负偏差率
-                if (Math.Abs(CountAll - PriceAll) / CountAll > BphCuoShiBJRatio)
+                //正负偏差率（没有报价单时不计算）；结果为报价总计除以个数的平均值
+                if (CountAll != 0 && Math.Abs(CountAll - PriceAll) / CountAll > BphCuoShiBJRatio)
                 {
-                    AvgPrice += PriceAll;
+                    AvgPrice += PriceAll / CountAll;
                 }
                 // The result is written to extension field 16 and also returned, and 0 is stored
                 // when the threshold is not exceeded.

@@ -118,8 +118,8 @@ namespace Alvorio.FuZhu.PingBiao.DQSiChuanS.Bizlogic2
                 if (projectType != "OfficeLife")//不是办公生活用房
                 {
 
-                    // Adds the special labour, material and machinery items to both totals. This
-                    // filter matches on Remark only and does not narrow by section.
+                    // Adds the special labour, material and machinery items of this section to both
+                    // totals: the Remark filter below is narrowed to the section as a parameter.
                     if (GlobalContent.DBType == DBCommon.ProviderType.Access2007)
                     {
                         strSqlStr = @"
@@ -148,7 +148,8 @@ namespace Alvorio.FuZhu.PingBiao.DQSiChuanS.Bizlogic2
                     }
                     // Same column layout as the first query: 0 is the adjusted sum and 1 is the
                     // plain sum.
-                    DataView dtHaveChild2 = DB.ExecuteDataView(strSqlStr);
+                    strSqlStr += " and Tb_QingDanItem.BiaoDuanGuid=@p0 ";
+                    DataView dtHaveChild2 = DB.ExecuteDataView(strSqlStr, BiaoDuanGuid);
 
                     if (dtHaveChild2.Count > 0)
                     {
@@ -253,13 +254,14 @@ namespace Alvorio.FuZhu.PingBiao.DQSiChuanS.Bizlogic2
                 decimal cuoshiBJ = 0;
 
                 // Relative deviation compared with the ratio. Example: QDBJ 1000, BphBJHeJi 1100,
-                // ratio 0.05 gives 100/1000 = 0.1 > 0.05, so 1100 is recorded.
-                if (Math.Abs(QDBJ - BphBJHeJi) / QDBJ > BphCuoShiBJRatio)
+                // ratio 0.05 gives 100/1000 = 0.1 > 0.05, so 1100 is recorded. A QDBJ of 0 records
+                // 0.
+                if (QDBJ != 0 && Math.Abs(QDBJ - BphBJHeJi) / QDBJ > BphCuoShiBJRatio)
                 {
                     cuoshiBJ += BphBJHeJi;
                 }
 
-                // Overwrites ExtText5. SetBphBJCompareRatio also writes this field.
+                // SetBphBJCompareRatio keeps its reference price apart, under BphBJCompareRatio.
                 PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "ExtText5", cuoshiBJ.ToString());
 
                 return cuoshiBJ.ToString();
@@ -320,8 +322,9 @@ namespace Alvorio.FuZhu.PingBiao.DQSiChuanS.Bizlogic2
                     JiZhunJia = "1";
                 }
 
-                // Stores the reference price that was chosen in ExtText5.
-                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "ExtText5", JiZhunJia);
+                // Stores the reference price that was chosen where GetBphBJCompareRatio reads it,
+                // so the measure result in ExtText5 stays.
+                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "BphBJCompareRatio", JiZhunJia);
 
                 decimal BFjF = Convert.ToDecimal(new DB_PingBiao_Tb_QingDanItem().GetBphFenBuBJ(BiaoDuanGuid));
 

@@ -126,9 +126,10 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     // The columns are read by position, in the select order Name, BJ, gcl: BJ is
-                    // column 1, and each number is parsed as a float-style decimal.
+                    // column 1, and each number is parsed as a float-style decimal. An item with no
+                    // defined quantity (gcl NULL from the left join) counts as a zero reference.
                     decimal BJ = decimal.Parse(dt.Rows[i][1].ToString(), System.Globalization.NumberStyles.Float);
-                    decimal ReferGCL = decimal.Parse(dt.Rows[i][2].ToString(), System.Globalization.NumberStyles.Float);
+                    decimal ReferGCL = dt.Rows[i][2] == DBNull.Value ? 0 : decimal.Parse(dt.Rows[i][2].ToString(), System.Globalization.NumberStyles.Float);
                     decimal AvgBJ = decimal.Parse(dt.Rows[i][1].ToString(), System.Globalization.NumberStyles.Float);
                     // Rows with a zero reference are skipped, so the division above never divides
                     // by zero.
@@ -433,9 +434,13 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
                 decimal PercentBJ = Convert.ToDecimal(GetBphCuoShiBJ(BiaoDuanGuid));
                 //金额分摊（标高*工程量）
                 decimal PercentFenBu = Convert.ToDecimal(GetBphFenBuBJ(BiaoDuanGuid));
-                //（错失金额+分摊金额）/标底比较金额
-                decimal PercentFenBuToBJ = (PercentBJ + PercentFenBu) / Convert.ToDecimal(DBSoure);
-                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "PercentFenBuToBJ", PercentFenBuToBJ.ToString());
+                //（错失金额+分摊金额）/标底比较金额；没有比较金额（未计算或为0）时也记为未计算
+                string PercentFenBuToBJ = "未计算";
+                if (DBSoure != "未计算" && Convert.ToDecimal(DBSoure) != 0)
+                {
+                    PercentFenBuToBJ = ((PercentBJ + PercentFenBu) / Convert.ToDecimal(DBSoure)).ToString();
+                }
+                PingBiaoBiaoDuan.SetBiaoDuanExtValue(BiaoDuanGuid, "PercentFenBuToBJ", PercentFenBuToBJ);
             }
             catch (Exception E)
             {
@@ -567,12 +572,19 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
 
             try
             {
-                // On Access, the existence probe is a plain select on the table. This branch never
-                // changes tmp from 0, so the create statement below always runs afterward.
+                // On Access, the existence probe is a plain select on the table: it succeeds only
+                // when the table exists (tmp 1), and a missing table leaves tmp at 0.
                 if (GlobalContent.DBType == DBCommon.ProviderType.Access2007)
                 {
                     strSql = @"select count(*) from " + tableName;
-                    DB.ExecuteNonQuery(strSql);
+                    try
+                    {
+                        DB.ExecuteNonQuery(strSql);
+                        tmp = 1;
+                    }
+                    catch (OleDbException)
+                    {
+                    }
                 }
                 else if (GlobalContent.DBType == DBCommon.ProviderType.Sqlite)
                 {
