@@ -115,12 +115,17 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void Rules_ComparisonBaseIsTheFirstNonEmptySumInBothAreas()
+        public void Rules_ComparisonBaseIsTheFirstNonEmptySumInBothAreasAndWithoutOneTheRatioIsNotCalculated()
         {
             Sql("INSERT INTO Tb_PingBiao_Sz_Error VALUES ('BD1','计算错误',800,1000,1,1)");
             FX().BtnBphCuoShiCalcuate("{\"QiTaBiLi\":\"0.1\"}");
             Sql("INSERT INTO Tb_PingBiao_FB_FenBu VALUES ('FB1','BD1','QD01')");
             FX().BtnBphFenBuCalcuate("{\"QiTaBiLi\":\"0.1\"}");
+
+            Result().SetBphBJRatio("{\"Ratio\":\"其他地区\"}");
+            Assert.Equal("未计算", Result().GetBphBJRatio("{}"));
+            Assert.Equal("未计算", Stored("PercentFenBuToBJ"));
+
             Sql("INSERT INTO Tb_PingBiao_Bph_FenBu VALUES ('BD1',4000,'清单项缺漏',1), ('BD1',1000,'其他',1)");
 
             foreach (string Area in new[] { "天津滨海新区", "其他地区" })
@@ -133,19 +138,6 @@ namespace BaoJiaFenXi.Tests
             Sql("INSERT INTO Tb_PingBiao_Bph_CuoShi VALUES ('BD1',2000,1)");
             Result().SetBphBJRatio("{\"Ratio\":\"天津滨海新区\"}");
             Assert.Equal("2000", Result().GetBphBJRatio("{}"));
-        }
-
-        [Fact]
-        public void Rules_NoOrZeroComparisonBaseStoresNotCalculatedForTheRatio()
-        {
-            Sql("INSERT INTO Tb_PingBiao_Sz_Error VALUES ('BD1','计算错误',800,1000,1,1)");
-            FX().BtnBphCuoShiCalcuate("{\"QiTaBiLi\":\"0.1\"}");
-            Sql("INSERT INTO Tb_PingBiao_FB_FenBu VALUES ('FB1','BD1','QD01')");
-            FX().BtnBphFenBuCalcuate("{\"QiTaBiLi\":\"0.1\"}");
-
-            Result().SetBphBJRatio("{\"Ratio\":\"其他地区\"}");
-            Assert.Equal("未计算", Result().GetBphBJRatio("{}"));
-            Assert.Equal("未计算", Stored("PercentFenBuToBJ"));
 
             Sql("INSERT INTO Tb_PingBiao_FB_FB VALUES ('BD1',0,1)");
             Result().SetBphBJRatio("{\"Ratio\":\"天津滨海新区\"}");
