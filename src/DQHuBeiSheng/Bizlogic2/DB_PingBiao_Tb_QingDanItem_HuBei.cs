@@ -159,9 +159,6 @@ namespace Alvorio.FuZhu.PingBiao.DQHuBeiSheng.Bizlogic2
                 //获取评标报价错误数据
                 DataView dvOther = GetOther(BiaoDuanGuid);
 
-                //不平衡报价的比值
-                Decimal CompareBphRatio = 0;
-
                 //对每个单位工程进行计算
                 string danWeiGCNO = string.Empty;
                 // GetDicPrice leaves a RowFilter on dvDWGC and dvOther after each pass. Every

@@ -5,7 +5,6 @@ using Alvorio.FuZhu.PingBiao.Core.Global;
 using Alvorio.FuZhu.PingBiao.Core.DB.DBHelper;
 using QBTool.Bizlogic.QingBiaoModel;
 using Alvorio.FuZhu.PingBiao.Core.DB;
-using Alvorio.FuZhu.PingBiao.Core.Global;
 using Alvorio.FuZhu.PingBiao.Core.BaseDB;
 using Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS;
 

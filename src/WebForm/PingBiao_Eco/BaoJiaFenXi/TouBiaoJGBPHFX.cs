@@ -1,4 +1,3 @@
-#pragma warning disable
 using System;
 using System.Data;
 using Alvorio.FuZhu.PingBiao.Core.IFactory;
