@@ -29,8 +29,7 @@ namespace Alvorio.FuZhu.PingBiao.DQJiangSu.Bizlogic2
                 // Single quotes are doubled because the guid is concatenated into the SQL text. A
                 // null guid becomes an empty string, which simply matches no rows.
                 string SafeBiaoDuanGuid = (BiaoDuanGuid ?? "").Replace("'", "''");
-                bool AcccessIsTrue = GlobalContent.DBType == DBCommon.ProviderType.Access2007;
-                if (AcccessIsTrue)
+                if (GlobalContent.DBType == DBCommon.ProviderType.Access2007)
                 {
                     Sql = @"select Tb_QingDan.BaojiaPingbiao as BaojiaPingbiao,Tb_QingDan.ID as wuweimiaoshu,Tb_QingDanItem.Danjia as Danjia
                                  from Tb_QingDan
@@ -42,8 +41,7 @@ namespace Alvorio.FuZhu.PingBiao.DQJiangSu.Bizlogic2
                 }
                 else
                 {
-                    bool CanuseIsTrue = GlobalContent.DBType == DBCommon.ProviderType.Sqlite;
-                    if (CanuseIsTrue)
+                    if (GlobalContent.DBType == DBCommon.ProviderType.Sqlite)
                     {
                         // SQLite exposes the row key as _id where Access uses ID, so the column
                         // aliased wuweimiaoshu differs by provider. For any other provider Sql
@@ -83,8 +81,7 @@ namespace Alvorio.FuZhu.PingBiao.DQJiangSu.Bizlogic2
 
 
                 //工日合计
-                bool AcccessIsTrue2 = GlobalContent.DBType == DBCommon.ProviderType.Access2007;
-                if (AcccessIsTrue2)
+                if (GlobalContent.DBType == DBCommon.ProviderType.Access2007)
                 {
                     Sql = @"select Danjia,BaojiaPingbiaoGYRZH
                                  from Tb_Qingdan
@@ -92,8 +89,7 @@ namespace Alvorio.FuZhu.PingBiao.DQJiangSu.Bizlogic2
                 }
                 else
                 {
-                    bool CanuseIsTrue2 = GlobalContent.DBType == DBCommon.ProviderType.Sqlite;
-                    if (CanuseIsTrue2)
+                    if (GlobalContent.DBType == DBCommon.ProviderType.Sqlite)
                     {
                         Sql = @"select Danjia,BaojiaPingbiaoGYRZH
                                  from Tb_Qingdan

@@ -29,8 +29,7 @@ namespace Alvorio.FuZhu.PingBiao.DQZheJiangS.Bizlogic2
                 // Quotes are doubled because the guid is spliced into the SQL. Null becomes an
                 // empty string.
                 string SafeBiaoDuanGuid = (BiaoDuanGuid ?? "").Replace("'", "''");
-                bool AcccessIsTrue = GlobalContent.DBType == DBCommon.ProviderType.Access2007;
-                if (AcccessIsTrue)
+                if (GlobalContent.DBType == DBCommon.ProviderType.Access2007)
                 {
                     Sql = @"select Tb_QingDan.BaojiaPingbiao as BaojiaPingbiao,Tb_QingDan.ID as wuweimiaoshu,Tb_QingDanItem.Danjia as Danjia
                                  from Tb_QingDan
@@ -42,8 +41,7 @@ namespace Alvorio.FuZhu.PingBiao.DQZheJiangS.Bizlogic2
                 }
                 else
                 {
-                    bool CanuseIsTrue = GlobalContent.DBType == DBCommon.ProviderType.Sqlite;
-                    if (CanuseIsTrue)
+                    if (GlobalContent.DBType == DBCommon.ProviderType.Sqlite)
                     {
                         // SQLite uses _id where Access uses ID. For other providers Sql stays
                         // empty.

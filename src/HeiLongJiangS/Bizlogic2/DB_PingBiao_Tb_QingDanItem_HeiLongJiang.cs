@@ -29,8 +29,7 @@ namespace Alvorio.FuZhu.PingBiao.HeiLongJiangS.Bizlogic2
                 // Quotes are doubled because the guid is concatenated into SQL. Null becomes an
                 // empty string.
                 string SafeBiaoDuanGuid = (BiaoDuanGuid ?? "").Replace("'", "''");
-                bool AcccessIsTrue = GlobalContent.DBType == DBCommon.ProviderType.Access2007;
-                if (AcccessIsTrue)
+                if (GlobalContent.DBType == DBCommon.ProviderType.Access2007)
                 {
                     Sql = @"select Tb_QingDan.BaojiaPingbiao as BaojiaPingbiao,Tb_QingDan.ID as wuweimiaoshu,Tb_QingDanItem.Danjia as Danjia
                                  from Tb_QingDan
@@ -42,8 +41,7 @@ namespace Alvorio.FuZhu.PingBiao.HeiLongJiangS.Bizlogic2
                 }
                 else
                 {
-                    bool CanuseIsTrue = GlobalContent.DBType == DBCommon.ProviderType.Sqlite;
-                    if (CanuseIsTrue)
+                    if (GlobalContent.DBType == DBCommon.ProviderType.Sqlite)
                     {
                         // SQLite names the key _id and Access names it ID. Any other provider
                         // leaves Sql empty.
@@ -82,8 +80,7 @@ namespace Alvorio.FuZhu.PingBiao.HeiLongJiangS.Bizlogic2
 
                 //工日合计
 
-                bool AcccessIsTrue2 = GlobalContent.DBType == DBCommon.ProviderType.Access2007;
-                if (AcccessIsTrue2)
+                if (GlobalContent.DBType == DBCommon.ProviderType.Access2007)
                 {
                     // This query reads Tb_QingdanItem, where the JiangSu variant reads Tb_Qingdan,
                     // with the same filter on the 人工费 cost unit.
@@ -93,8 +90,7 @@ namespace Alvorio.FuZhu.PingBiao.HeiLongJiangS.Bizlogic2
                 }
                 else
                 {
-                    bool CanuseIsTrue2 = GlobalContent.DBType == DBCommon.ProviderType.Sqlite;
-                    if (CanuseIsTrue2)
+                    if (GlobalContent.DBType == DBCommon.ProviderType.Sqlite)
                     {
                         Sql = @"select Danjia,BaojiaPingbiaoGYRZH
                                  from Tb_QingdanItem
