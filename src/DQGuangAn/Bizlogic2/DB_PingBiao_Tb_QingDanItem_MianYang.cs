@@ -181,7 +181,7 @@ namespace Alvorio.FuZhu.PingBiao.DQGuangAn.Bizlogic2
 
                         // Example: dMin 0.9 and dMax 1.2 give |−0.3/1.2| = 0.25. With a ratio of
                         // 0.2, the row is added.
-                        if (Math.Abs((dMin - dMax) / dMax) > Convert.ToDecimal(BphFenBuBJRatio))
+                        if (Math.Abs((dMin - dMax) / dMax) > BphFenBuBJRatio)
                         {
                             // A WhetherOrNot value containing "否" treats the weight as a
                             // percentage. Example: 0.9 × 80 / 100 = 0.72, whereas any other value

@@ -221,7 +221,7 @@ namespace Alvorio.FuZhu.PingBiao.DQHuBeiSheng.Bizlogic2
                         // A unit project is flagged when its relative gap exceeds the threshold.
                         // For example, a part amount of 120 against a subtotal of 100 gives 0.2;
                         // that exceeds 0.15, so 120 is added.
-                        if (Math.Abs((GCLBJ - BFenBuBJ) / BFenBuBJ) > (Convert.ToDecimal(BphFenBuBJRatio)))
+                        if (Math.Abs((GCLBJ - BFenBuBJ) / BFenBuBJ) > BphFenBuBJRatio)
                         {
                             BphFenBuBJSum += GCLBJ;
                         }

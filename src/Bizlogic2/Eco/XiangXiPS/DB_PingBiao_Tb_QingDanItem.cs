@@ -138,7 +138,7 @@ namespace Alvorio.FuZhu.PingBiao.Bizlogic2.Eco.XiangXiPS
                         // Relative gap against the reference quantity. Example: BJ 120 and
                         // ReferGCL 100 give |20|/100 = 0.2. If the ratio is 0.15, BJ*AvgBJ is
                         // added to the total. A gap equal to the ratio adds nothing.
-                        if (Math.Abs((BJ - ReferGCL) / ReferGCL) > Convert.ToDecimal(BphFenBuBJRatio))
+                        if (Math.Abs((BJ - ReferGCL) / ReferGCL) > BphFenBuBJRatio)
                         {
                             BphCal = BphCal + BJ * AvgBJ;
                         }

@@ -72,7 +72,7 @@ namespace Alvorio.FuZhu.PingBiao.WebForm.PingBiao_Eco.BaoJiaFenXi
                 // Both totals come back as strings and are parsed to decimal; an empty or
                 // non-numeric string throws FormatException. Example: "1200.50" plus "300" returns
                 // "1500.50".
-                decimal BphAll = Convert.ToDecimal(CuoShiPrice.ToString())+Convert.ToDecimal(FenBuPrice.ToString());
+                decimal BphAll = Convert.ToDecimal(CuoShiPrice)+Convert.ToDecimal(FenBuPrice);
                 return BphAll.ToString();
             }
             catch (Exception ex)
