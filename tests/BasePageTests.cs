@@ -7,7 +7,7 @@ using Xunit;
 namespace BaoJiaFenXi.Tests
 {
     /// <summary>
-    /// Jobs B1–B7: the base pages, with no region.
+    /// The base pages, with no region.
     /// </summary>
     public class BasePageTests : PageTest
     {
@@ -19,7 +19,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void B1_MeasureCheckStoresRatioAndResultThatThePagesReadBack()
+        public void MeasureCheckStoresRatioAndResultThatThePagesReadBack()
         {
             SeedErrors();
 
@@ -32,7 +32,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void B2_ComparisonListSumsMeasureFeeForMeasureItems()
+        public void ComparisonListSumsMeasureFeeForMeasureItems()
         {
             SeedItems();
 
@@ -45,7 +45,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void B3_DistributionCheckStoresRatioAndResultThatThePagesReadBack()
+        public void DistributionCheckStoresRatioAndResultThatThePagesReadBack()
         {
             SeedItems();
             // An item with no defined quantity (gcl NULL) is skipped.
@@ -62,14 +62,14 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void B4_TableCheckCreatesTheSectionTableOnceAndThenFindsIt()
+        public void TableCheckCreatesTheSectionTableOnceAndThenFindsIt()
         {
             Assert.Equal("0", FX().TableCheck("{}"));
             Assert.Equal("1", FX().TableCheck("{}"));
         }
 
         [Fact]
-        public void B5_HeightPercentSavedOnTheParameterPageIsReadOnBothPages()
+        public void HeightPercentSavedOnTheParameterPageIsReadOnBothPages()
         {
             Param().SetBphBJTotalHeightPercent("{\"BiLi\":\"0.35\"}");
 
@@ -78,7 +78,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void B6_ResultPriceAddsMeasureAndDistributionResults()
+        public void ResultPriceAddsMeasureAndDistributionResults()
         {
             SeedErrors();
             SeedItems();
@@ -89,7 +89,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void B7_ResultRatioDividesBothResultsByTheComparisonBase()
+        public void ResultRatioDividesBothResultsByTheComparisonBase()
         {
             SeedErrors();
             SeedItems();

@@ -8,7 +8,7 @@ using Xunit;
 namespace BaoJiaFenXi.Tests
 {
     /// <summary>
-    /// Jobs R1–R9: the regional pages, created by the factory for their region.
+    /// The regional pages, created by the factory for their region.
     /// </summary>
     public class RegionalPageTests : PageTest
     {
@@ -48,7 +48,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void R1_GuangDongMeasureCheckTakesTheMinimumWhenItStraysFromTheAverage()
+        public void GuangDongMeasureCheckTakesTheMinimumWhenItStraysFromTheAverage()
         {
             Sql(@"INSERT INTO tb_PingBiao_Tb_QingDanItem_GuangDong VALUES ('BD1','WJHZ','','1',1000), ('BD1','WJHZ','','1',1500),
                 ('BD1','WJHZ','','1',2000), ('BD1','QT','','1',10), ('BD1','WJHZ','','0',10)");
@@ -59,7 +59,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void Rules_R1RegionsTakeTheProvisionalMinimumOffTheMinimumAndItsMaximumOffTheAverage()
+        public void Rules_RegionalItemTablesTakeTheProvisionalMinimumOffTheMinimumAndItsMaximumOffTheAverage()
         {
             string[][] Regions = { new[] { "DQGuangDong", "GuangDong" }, new[] { "DQGuangXiS", "GuangXi" }, new[] { "DQGuiZhouS", "GuiZhou" }, new[] { "DQHeBei", "DQHeBei" } };
             foreach (string[] Region in Regions)
@@ -77,7 +77,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void R2_HeNanMeasureCheckIsReadByTheBaseResultPage()
+        public void HeNanMeasureCheckIsReadByTheBaseResultPage()
         {
             SeedUnitProjects();
 
@@ -89,7 +89,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void R3_HuBeiWorksAUnitProjectAtATime()
+        public void HuBeiWorksAUnitProjectAtATime()
         {
             SeedUnitProjects();
             Prices("2000", "1800", "1600");
@@ -112,7 +112,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void R4_JiangSuAndHeiLongJiangTakeOffUnpricedLabour()
+        public void JiangSuAndHeiLongJiangTakeOffUnpricedLabour()
         {
             SeedQingDan();
 
@@ -123,7 +123,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void R4_NeiMengAndZheJiangKeepUnpricedLabour()
+        public void NeiMengAndZheJiangKeepUnpricedLabour()
         {
             SeedQingDan();
 
@@ -133,7 +133,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void R5_StatisticsMeasureCheckLessTheZeroStatistics()
+        public void StatisticsMeasureCheckLessTheZeroStatistics()
         {
             Sql("INSERT INTO QingDanTongJiZiFuChuan VALUES ('BD1',900,30)");
             Sql("INSERT INTO Tb8_QingDanTongJi_ZiFuChuan VALUES ('BD1',1000,30)");
@@ -157,7 +157,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void R6_MianYangListDistributionPriceAndRatio()
+        public void MianYangListDistributionPriceAndRatio()
         {
             SeedRatioDice();
             Prices("2000", "1800", "1600");
@@ -173,7 +173,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void R7_NingXiaMeasureCheckPriceAndRatio()
+        public void NingXiaMeasureCheckPriceAndRatio()
         {
             SeedFeeItems();
             SeedItems();
@@ -192,7 +192,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void R8_ShanDongMeasureCheckOverDistributionFeeRows()
+        public void ShanDongMeasureCheckOverDistributionFeeRows()
         {
             SeedFeeItems();
 
@@ -202,7 +202,7 @@ namespace BaoJiaFenXi.Tests
         }
 
         [Fact]
-        public void R9_SiChuanMeasureCheckPriceAndRatio()
+        public void SiChuanMeasureCheckPriceAndRatio()
         {
             SeedFeeItems();
             SeedItems();
