@@ -123,10 +123,10 @@ namespace Alvorio.FuZhu.PingBiao.DQJiangSu.Bizlogic2
                 // Relative deviation of RealSum from RealSL. For example, RealSL 100 and RealSum
                 // 80 give |100-80|/100 = 0.2. If the subtraction above drives RealSL to 0, this
                 // throws DivideByZeroException.
-                decimal price = Math.Abs(RealSL - RealSum) / RealSL;
+                decimal PianChaLv = Math.Abs(RealSL - RealSum) / RealSL;
                 // The comparison is strict: a deviation exactly equal to the ratio yields 0. Above
                 // the ratio, the whole RealSum is returned.
-                if (price > BphCuoShiBJRatio)
+                if (PianChaLv > BphCuoShiBJRatio)
                 {
                     UnitSum += RealSum;
                 }

@@ -78,8 +78,8 @@ namespace Alvorio.FuZhu.PingBiao.DQNeiMengS.Bizlogic2
                 decimal UnitSum = 0;//单价总和要按条计算的
                 // For example, RealSL 200 and RealSum 150 give 50/200 = 0.25. The whole RealSum
                 // counts only if this is strictly greater than the ratio.
-                decimal price = Math.Abs(RealSL - RealSum) / RealSL;
-                if (price > BphCuoShiBJRatio)
+                decimal PianChaLv = Math.Abs(RealSL - RealSum) / RealSL;
+                if (PianChaLv > BphCuoShiBJRatio)
                 {
                     UnitSum += RealSum;
                 }

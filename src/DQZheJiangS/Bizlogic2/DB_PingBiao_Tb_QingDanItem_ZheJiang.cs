@@ -78,8 +78,8 @@ namespace Alvorio.FuZhu.PingBiao.DQZheJiangS.Bizlogic2
                 decimal UnitSum = 0;//单价总和要按条计算的
                 // For example, RealSL 400 and RealSum 300 give 0.25. The whole RealSum is used
                 // only when this strictly exceeds the ratio.
-                decimal price = Math.Abs(RealSL - RealSum) / RealSL;
-                if (price > BphCuoShiBJRatio)
+                decimal PianChaLv = Math.Abs(RealSL - RealSum) / RealSL;
+                if (PianChaLv > BphCuoShiBJRatio)
                 {
                     UnitSum += RealSum;
                 }

@@ -122,9 +122,9 @@ namespace Alvorio.FuZhu.PingBiao.HeiLongJiangS.Bizlogic2
                 decimal UnitSum = 0;//单价总和要按条计算的
                 // For example, RealSL 100 and RealSum 70 give 0.3. A RealSL reduced to 0 by the
                 // subtraction throws DivideByZeroException.
-                decimal price = Math.Abs(RealSL - RealSum) / RealSL;
+                decimal PianChaLv = Math.Abs(RealSL - RealSum) / RealSL;
                 // The comparison is strict, so equal to the ratio yields 0.
-                if (price > BphCuoShiBJRatio)
+                if (PianChaLv > BphCuoShiBJRatio)
                 {
                     UnitSum += RealSum;
                 }

@@ -35,8 +35,8 @@ namespace Alvorio.FuZhu.PingBiao.DQHuBeiSheng.PingBiao_Eco.BaoJiaFenXi
             {
                 // The HuBei item class writes both the reference price and the resulting ratio
                 // onto the bid section's extended values.
-                DB_PingBiao_Tb_QingDanItem_HuBei nn = new DB_PingBiao_Tb_QingDanItem_HuBei();
-                nn.SetBphBJCompareRatio(BiaoDuanGUID);
+                DB_PingBiao_Tb_QingDanItem_HuBei DbQingDanItem = new DB_PingBiao_Tb_QingDanItem_HuBei();
+                DbQingDanItem.SetBphBJCompareRatio(BiaoDuanGUID);
             }
             catch (Exception err)
             {
